@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class TextMsg : MonoBehaviour
+{
+
+    void Start()
+    {
+        Destroy(gameObject, 5);
+    }
+}
