@@ -291,7 +291,7 @@ public class GameManager : MonoBehaviourPunCallbacks
     [PunRPC]
     void ShowDamage(int damage)
     {
-        MenuManager.instance.ShowDamage(damage);
+        MenuManager.instance.ShowDamage(damage, true);
     }
 
 

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 public class GifScript : MonoBehaviour
 {
 
-    Texture[] frames; // Это Ваша маcсив фреймов из гифки 
+    public Texture[] frames; // Это Ваша маcсив фреймов из гифки 
     public RawImage raw; // Это объект для вывода результата. Проще всего было создать UI->Image и перетянуть на поле объекта
 
     void Start()

@@ -169,7 +169,7 @@ public class UnitController : MonoBehaviour
         {
             weaponType = itemInfo.isRange ? WeaponType.range : WeaponType.melee;
 
-            unitControllerNet.GetInfo().SetEquip(item.id);
+            unitControllerNet.GetInfo().SetEquip(item.id, false);
             characterRandomizer.ApplyEquip(itemInfo, ItemInfo.instance.groups.Find(f=>f.id== item.id.group), unitControllerNet.GetInfo().gender == PsychoticLab.Gender.Male);
 
             cameraUnitController.ApplyAllEquip(unitControllerNet.GetInfo());
@@ -341,7 +341,7 @@ public class UnitController : MonoBehaviour
         Debug.Log("Update hp = " + health);
 
         MenuManager.instance.UpdateHP(health, healthMax);
-        MenuManager.instance.ShowDamage(damage);
+        MenuManager.instance.ShowDamage(damage, false);
         GameManager.instance.SendAllHP(PhotonNetwork.AuthValues.UserId, health, healthMax);
         GameManager.instance.SendDamageToKiller(userId, damage);
 

@@ -65,6 +65,7 @@ public class UnitControllerNet : MonoBehaviour
 		string groupStr = (string)((object[])photonView.InstantiationData)[1];
         group = int.Parse(groupStr);
         imageHP.color = group == 0 ? Color.blue : Color.red;
+        gameHp = MenuManager.instance.CreateGameHP(transform, imageHP.color);
 
         isInit = true;
     }
