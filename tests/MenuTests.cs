@@ -151,4 +151,40 @@ public class MenuTests : Play
         Do("click MenuScene.OnStart", "wait 0.1");
         Assert.True(MenuScene.instance == null && GameManager.instance != null);
     }
+
+    [Fact]
+    public void SavedGearGivesHpDamageAndBlock()
+    {
+        var info = new CharacterSetupInfo();
+        Assert.Equal(5, info.GetHP());
+        Assert.Equal(0, info.GetDamage());
+        Assert.Equal(0.5f, info.GetBlock());
+        Assert.False(info.SetEquip(new ItemId("helmet", 1), true));
+        Assert.False(info.SetEquip(new ItemId("armor", 1), true));
+        Assert.Equal(5 + 10 + 15, info.GetHP());
+        Assert.False(info.SetEquip(new ItemId("helmet", 2), true));
+        Assert.Equal(5 + 15 + 15, info.GetHP());
+        Assert.True(info.SetEquip(new ItemId("helmet", 2), true));
+        Assert.Equal(5 + 15, info.GetHP());
+        info.SetEquip(new ItemId("weapon", 3), false);
+        info.SetEquip(new ItemId("shield", 1), false);
+        info.SetEquip(new ItemId("shield", 0), false);
+        Assert.Equal(10, info.GetDamage());
+        Assert.Equal(0.6f, info.GetBlock());
+        Assert.Equal(3, info.equip.Count);
+    }
+
+    [Fact]
+    public void ItemCellsLabelCostsAndStatsByGroup()
+    {
+        ToGear();
+        string[] Labels(int tab)
+        {
+            Do("click UIItemGroup#" + tab + ".OnClick");
+            return Object.FindObjectsOfType<UIItem>().Select(c => c.textCost.text + "|" + c.textParam.text).ToArray();
+        }
+        Assert.Equal(new[] { "20|SH: 60%", "70|SH: 80%" }, Labels(1));
+        Assert.Equal(new[] { "80|HP: 10", "130|HP: 15" }, Labels(3));
+        Assert.Equal(new[] { "10|", "60|" }, Labels(4));
+    }
 }

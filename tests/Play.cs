@@ -16,7 +16,7 @@ public abstract class Play
 {
     protected Play()
     {
-        Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "game-tests", "prefs.json"));
+        Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId + ".json"));
         Environment.SetEnvironmentVariable("PLAYFAB_TITLE_DATA", null);
         Environment.SetEnvironmentVariable("UNITY_PLATFORM", null);
         Engine.Reset();
