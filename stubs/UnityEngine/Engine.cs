@@ -129,8 +129,14 @@ namespace UnityEngine
             }
         }
 
+        // Ends the run: every object is gone, as when play stops.
         public static void Reset()
         {
+            foreach (GameObject go in objects)
+            {
+                go.destroyed = true;
+                go.components.ForEach(c => c.destroyed = true);
+            }
             objects.Clear();
             behaviours.Clear();
             coroutines.Clear();
