@@ -24,10 +24,14 @@ public class GameTests : Play
         Do("leave Bob", "wait 0.1");
         Assert.Equal(new[] { "Ann", "Cid" }, Names());
 
+        PhotonNetwork.LocalPlayer.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "dead", 2 }, { "score", 50 } });
         PhotonNetwork.Disconnect();
         Do("wait 0.1");
         Assert.True(MenuScene.instance != null && GameManager.instance == null);
-        Do("click MenuScene.OnStart", "wait 0.2", "click MenuManager.OnMainMenu", "wait 0.1");
+        Do("click MenuScene.OnStart", "wait 0.2");
+        Assert.Null(PhotonNetwork.LocalPlayer.CustomProperties["dead"]);
+        Assert.Equal(0, PhotonNetwork.LocalPlayer.GetScore());
+        Do("click MenuManager.OnMainMenu", "wait 0.1");
         Assert.True(MenuScene.instance != null && PhotonNetwork.CurrentRoom == null);
     }
 
@@ -44,7 +48,6 @@ public class GameTests : Play
         Assert.False(arms.transform.Find("Sword_01").gameObject.activeSelf);
         Assert.Equal("crossbow_idle", arms.GetComponent<Animator>().lastTrigger);
         Assert.Equal(0, PhotonNetwork.LocalPlayer.CustomProperties["group"]);
-        Assert.Null(PhotonNetwork.LocalPlayer.CustomProperties["kills"]);
 
         Do("hold W 1", "mouse 100 0");
         Assert.Equal(3f, rig.transform.position.z, 1);
