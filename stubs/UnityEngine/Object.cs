@@ -347,7 +347,7 @@ namespace UnityEngine
                 for (Type t = type; t != null && t != typeof(object) && t != typeof(Component); t = t.BaseType)
                 {
                     list.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .Where(f => !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField)))));
+                        .Where(f => !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField)))));
                 }
                 cache[type] = fields = list.ToArray();
             }
@@ -382,7 +382,7 @@ namespace UnityEngine
                 foreach (object item in (IList)value) copy.Add(Copy(item, map));
                 return copy;
             }
-            if (!type.IsSerializable || type.IsGenericType || value is Delegate || type.Namespace == "System") return Skip;
+            if (!type.IsDefined(typeof(SerializableAttribute), false) || type.IsGenericType || value is Delegate || type.Namespace == "System") return Skip;
             object obj = type.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(type) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
             CopyFields(value, obj, map);
             return obj;
