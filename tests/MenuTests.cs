@@ -27,6 +27,12 @@ public class MenuTests : Play
         Assert.Equal("Male", Text("textGender"));
         Assert.Equal("1", Text("textTorso"));
         Assert.True(model.male.torso[0].activeSelf);
+
+        Do("click CharacterSetup.OnRnd");
+        var info = One<CharacterSetup>().info;
+        Assert.Equal(info.gender.ToString(), Text("textGender"));
+        Assert.Equal((info.headType + 1).ToString(), Text("textHeadType"));
+        Assert.True(One<CharacterSetup>().GetCharacterObjectGroups().headAllElements[info.headType].activeSelf);
     }
 
     [Fact]
