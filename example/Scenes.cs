@@ -7,7 +7,6 @@ using Photon.Pun;
 using PsychoticLab;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Video;
 
 /// <summary>
 /// The host's part of the engine: the scenes "menu" and "game" that the scripts load by name, built in

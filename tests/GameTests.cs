@@ -49,8 +49,12 @@ public class GameTests : Play
         Assert.Equal("crossbow_idle", arms.GetComponent<Animator>().lastTrigger);
         Assert.Equal(0, PhotonNetwork.LocalPlayer.CustomProperties["group"]);
 
-        Do("hold W 1", "mouse 100 0");
-        Assert.Equal(3f, rig.transform.position.z, 1);
+        Input.Hold(KeyCode.W, true);
+        Do("wait 1");
+        Assert.Equal(3f, Unit("Ann").GetComponent<Animator>().GetFloat("speed"));
+        Input.Hold(KeyCode.W, false);
+        Do("mouse 100 0");
+        Assert.Equal(51 * Time.deltaTime * 3f, rig.transform.position.z, 3);
         Assert.Equal(20f, rig.transform.eulerAngles.y, 1);
         Assert.Equal(rig.transform.position - Vector3.up, Unit("Ann").transform.position);
         Do("key C");

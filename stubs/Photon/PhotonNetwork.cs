@@ -28,7 +28,7 @@ namespace Photon.Pun
         static List<PhotonView> networkViews;
 
         public static ServerSettings PhotonServerSettings { get; private set; }
-        public static AuthenticationValues AuthValues { get; set; }
+        public static AuthenticationValues AuthValues { get; private set; }
         public static Player LocalPlayer { get; private set; }
 
         static PhotonNetwork()

@@ -21,11 +21,7 @@ namespace Photon.Realtime
 
     public class AuthenticationValues
     {
-        public string UserId { get; set; }
-
-        public AuthenticationValues()
-        {
-        }
+        public string UserId { get; private set; }
 
         public AuthenticationValues(string userId)
         {

@@ -67,8 +67,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public RenderTexture targetTexture;
-        public float fieldOfView = 60f;
-        const float Width = 1920f, Height = 1080f;
+        const float Width = 1920f, Height = 1080f, FieldOfView = 60f;
 
         // The first active camera tagged MainCamera.
         public static Camera main
@@ -79,7 +78,7 @@ namespace UnityEngine
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 p = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float f = Height / 2f / (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f), z = Math.Abs(p.z) < 1e-5f ? 1e-5f : p.z;
+            float f = Height / 2f / (float)Math.Tan(FieldOfView * Mathf.Deg2Rad / 2f), z = Math.Abs(p.z) < 1e-5f ? 1e-5f : p.z;
             return new Vector3(Width / 2f + p.x * f / z, Height / 2f + p.y * f / z, p.z);
         }
     }
@@ -143,7 +142,7 @@ namespace UnityEngine
         }
 
         public void SetColor(string name, Color value) { colors[name] = value; }
-        public Color GetColor(string name) { return colors.TryGetValue(name, out Color c) ? c : Color.black; }
+        public Color GetColor(string name) { return colors.TryGetValue(name, out Color c) ? c : default; }
         public void SetFloat(string name, float value) { floats[name] = value; }
         public float GetFloat(string name) { return floats.TryGetValue(name, out float f) ? f : 0f; }
     }

@@ -325,7 +325,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get { return Engine.FixedStep; } }
         public static float time { get { return (float)Engine.time; } }
         public static double timeAsDouble { get { return Engine.time; } }
-        public static int frameCount { get { return Engine.frame; } }
     }
 }
 

@@ -90,8 +90,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Space, Return, Escape, LeftShift, LeftControl, UpArrow, DownArrow, LeftArrow, RightArrow
+        None, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
     }
 
     // Keys and the pointer, set through the stand-in-only calls Press, Hold, SetMouse and
@@ -151,7 +150,7 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor }
+    public enum RuntimePlatform { OSXPlayer, IPhonePlayer, Android, LinuxPlayer }
 
     public static class Application
     {

@@ -17,7 +17,6 @@ namespace UnityEngine.Networking
         public string error { get; private set; }
         public bool isNetworkError { get; private set; }
         public bool isHttpError { get; private set; }
-        public long responseCode { get; private set; }
         internal byte[] data;
 
         public UnityWebRequest(string url) { this.url = url; }
@@ -28,9 +27,10 @@ namespace UnityEngine.Networking
             Task<(byte[] data, long code, string error)> task = Get(url, false);
             Engine.Await(task, () =>
             {
-                (data, responseCode, error) = task.Result;
-                isNetworkError = responseCode == 0;
-                isHttpError = responseCode >= 400;
+                long code;
+                (data, code, error) = task.Result;
+                isNetworkError = code == 0;
+                isHttpError = code >= 400;
                 op.isDone = true;
             });
             return op;
