@@ -51,6 +51,7 @@ public static class Program
                 case "slide": Object.FindObjectsOfType<Slider>().First().value = Float(arg); break;
                 case "wait": Engine.Run(Float(arg)); break;
                 case "join": Join(arg); break;
+                case "hit": Hit(args[0], int.Parse(args[1])); break;
                 case "leave": PhotonNetwork.LeaveOther(PhotonNetwork.PlayerList.First(p => p.NickName == arg)); break;
                 case "show": Show(); break;
                 default: Console.WriteLine("Unknown command: " + line); break;
@@ -87,6 +88,15 @@ public static class Program
         Transform point = UnitManager.instance.GetPoint(group);
         PhotonNetwork.InstantiateAs(player, "ModularCharacters", point.position - Vector3.up, point.rotation, new string[] { PlayerPrefs.GetString("unit_info1", null), group.ToString() });
         return player;
+    }
+
+    // That player's character hits yours, as its UnitController does on a hit: its PhotonView sends
+    // the "Damage" RPC to the local player with the damage, its NickName and its UserId.
+    static void Hit(string name, int damage)
+    {
+        Player player = PhotonNetwork.PlayerList.First(p => p.NickName == name);
+        PhotonView view = UnitManager.instance.units.First(u => u.GetPlayer() == player).photonView;
+        view.RPC("Damage", PhotonNetwork.LocalPlayer, damage, player.NickName, player.UserId);
     }
 
     static void Show()

@@ -43,26 +43,25 @@ public class CombatTests : Play
     {
         StartGame("armor 0");
         Do("join Bob", "wait 6");
-        PhotonView bob = Unit("Bob").photonView;
         var hp = Unit("Ann").GetComponent<UnitControllerNet>().imageHP;
-        bob.RPC("Damage", PhotonNetwork.LocalPlayer, 3, "Bob", Other("Bob").UserId);
+        Do("hit Bob 3");
         Assert.Null(Other("Bob").CustomProperties["assist"]);
         Assert.Equal(12f / 15f, MenuManager.instance.imageHP.fillAmount);
         Assert.Equal(12f / 15f, hp.fillAmount);
         Assert.True(Shown("panelDamage"));
 
         Do("key C", "wait 1");
-        bob.RPC("Damage", PhotonNetwork.LocalPlayer, 4, "Bob", Other("Bob").UserId);
+        Do("hit Bob 4");
         Assert.Equal(10f / 15f, hp.fillAmount);
         Assert.Equal(13, Other("Bob").CustomProperties["assist"]);
 
         Do("wait 6");
-        bob.RPC("Damage", PhotonNetwork.LocalPlayer, 20, "Bob", Other("Bob").UserId);
+        Do("hit Bob 20");
         Assert.Equal(13, Other("Bob").CustomProperties["assist"]);
         Assert.Equal(1, Other("Bob").CustomProperties["kills"]);
         Assert.Equal(1, PhotonNetwork.LocalPlayer.CustomProperties["dead"]);
         Assert.Equal("Bob killed Ann", Text("message(Clone)"));
-        Do("wait 0.1");
+        Do("hit Bob 5", "wait 0.1");
         Assert.Equal(1, GameScores.instance.score2);
         Assert.Empty(Object.FindObjectsOfType<FP_Controller>());
         Do("wait 5");
