@@ -105,8 +105,6 @@ public class UIEquipPanel : MonoBehaviour
 
         var isDelete = characterSetup.info.SetEquip(nid, gr.isAbilityDelete);
 
-        PlayerPrefs.SetString("unit_info1", JsonUtility.ToJson(characterSetup.info));
-
         if (gr.id == "helmet")
         {
             if(isDelete || gr.items.IndexOf(item) > 12)
@@ -139,6 +137,8 @@ public class UIEquipPanel : MonoBehaviour
             characterSetup.ClearEquip(gr);
         }
         
+        PlayerPrefs.SetString("unit_info1", JsonUtility.ToJson(characterSetup.info));
+
         Debug.Log("Equip = " + JsonUtility.ToJson(characterSetup.info, true));
 
         MenuScene.instance.UpdateParam(characterSetup.info.GetHP(), characterSetup.info.GetDamage());

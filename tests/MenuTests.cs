@@ -131,6 +131,7 @@ public class MenuTests : Play
         Equip("shield", 0);
         Equip("weapon", 2);
         Assert.DoesNotContain(info.equip, e => e.group == "shield");
+        Assert.DoesNotContain("\"shield\"", PlayerPrefs.GetString("unit_info1"));
         Assert.False(equipment.Find("Shield_01").gameObject.activeSelf);
         Equip("back", 1);
         Equip("armor", 0);
