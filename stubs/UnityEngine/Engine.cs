@@ -62,6 +62,9 @@ namespace UnityEngine
 
         public static void Frame()
         {
+            // A Destroy made between frames, as from a typed command, is done before this frame's
+            // Start and Update, as a click's Destroy is done at the end of the frame it came in.
+            DestroyDue();
             frame++;
             time += FixedStep;
             Input.BeginFrame();
@@ -94,13 +97,7 @@ namespace UnityEngine
             }
             RunCoroutines(false);
             RunCoroutines(true);
-            for (int i = 0; i < destroys.Count; i++)
-            {
-                if (destroys[i].time > time + 1e-6) continue;
-                Object obj = destroys[i].obj;
-                destroys.RemoveAt(i--);
-                DestroyNow(obj);
-            }
+            DestroyDue();
             if (sceneToLoad != null)
             {
                 string name = sceneToLoad;
@@ -108,6 +105,17 @@ namespace UnityEngine
                 LoadScene(name);
             }
             Input.EndFrame();
+        }
+
+        static void DestroyDue()
+        {
+            for (int i = 0; i < destroys.Count; i++)
+            {
+                if (destroys[i].time > time + 1e-6) continue;
+                Object obj = destroys[i].obj;
+                destroys.RemoveAt(i--);
+                DestroyNow(obj);
+            }
         }
 
         internal static void RequestScene(string name) { sceneToLoad = name; }
