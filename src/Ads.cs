@@ -67,7 +67,8 @@ public class Ads : MonoBehaviour, IRewardedVideoAdListener, IInterstitialAdListe
 
     public void onRewardedVideoFinished(double amount, string name)
     {
-        
+        PlayerPrefs.SetInt("money", PlayerPrefs.GetInt("money", ItemInfo.instance.defaultMoney) + reward);
+        MenuScene.instance.UpdateMoney();
     }
 
     public void onRewardedVideoClosed(bool finished)

@@ -16,6 +16,8 @@ public class StoreTests : Play
         Assert.Equal(2, PlayerPrefs.GetInt("ads_count"));
         Assert.True(Ads.instance.IsRewardLoading());
         Assert.Contains("show REWARDED_VIDEO", Do("click Ads.ShowReward 10"));
+        Assert.Equal("110", Text("textMoney"));
+        Assert.Equal(110, PlayerPrefs.GetInt("money"));
     }
 
     [Fact]
