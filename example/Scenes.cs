@@ -39,7 +39,8 @@ public static class Scenes
         var panelSkin = Ui("panelSkin", canvas, typeof(UIPanelSkin)).GetComponent<UIPanelSkin>();
         var panelEquip = Ui("panelEquip", canvas, typeof(UIEquipPanel)).GetComponent<UIEquipPanel>();
         var pages = Enumerable.Range(0, 5).Select(i => Ui("page" + i, panelSkin.transform)).ToList();
-        var setup = pages[0].AddComponent<CharacterSetup>();
+        // On the canvas, which stays active, so that it starts and turns the model whatever panel shows.
+        var setup = canvas.gameObject.AddComponent<CharacterSetup>();
         setup.characterRandomizer = character.GetComponent<CharacterRandomizer>();
         var uiRect = Ui("uiRect", pages[0].transform).GetComponent<RectTransform>();
         uiRect.position = new Vector3(200f, 540f, 0f);

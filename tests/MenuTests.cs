@@ -104,6 +104,18 @@ public class MenuTests : Play
         Assert.True(ItemInfo.instance.groups[0].items[1].isBuy);
         Assert.Equal(1, MenuScene.instance.characterSetup.info.GetWeapon().index);
         Assert.True(One<CharacterRandomizer>().transform.Find("Equipment/Axe_01").gameObject.activeSelf);
+
+        // With a saved look the model still turns by drag and plays its idle animations.
+        var model = One<CharacterRandomizer>();
+        Do("mouse 1000 500", "mousedown", "mouse 1100 500", "mouseup");
+        Assert.Equal(310f, model.transform.eulerAngles.y, 2);
+        bool stun = false;
+        for (int i = 0; i < 9 && !stun; i++)
+        {
+            Do("wait 2.5");
+            stun = model.GetComponent<Animator>().lastTrigger == "stun";
+        }
+        Assert.True(stun);
     }
 
     [Fact]
