@@ -158,6 +158,12 @@ public class CharacterSetup : MonoBehaviour {
 			info.skinColor = 0;
 		}
 		imageSkinColor.color = GetSkinColor (info.skinColor);
+		// The hair palette follows the skin colour, so the hair index wraps into the new palette and
+		// its swatch is redrawn.
+		if (info.hairColor >= GetHairColor (info.skinColor).Length) {
+			info.hairColor = 0;
+		}
+		imageHairColor.color = ConvColor (GetHairColor (info.skinColor) [info.hairColor]);
 		characterRandomizer.Setup (info);
 	}
 
@@ -200,7 +206,7 @@ public class CharacterSetup : MonoBehaviour {
 	public void OnFacialHairType () {
 		info.facialHairType++;
 		// Picking a facial-hair style forces the covering mode that keeps base hair.
-		info.headCovering = HeadCovering.HeadCoverings_Base_Hair;
+		SetHeadCovering (HeadCovering.HeadCoverings_Base_Hair);
 		var characterObjects = GetCharacterObjectGroups ();
 		// Counts come from the current gender's groups, so wrapping is per gender.
 		if (info.facialHairType >= characterObjects.facialHair.Count) {
@@ -248,6 +254,17 @@ public class CharacterSetup : MonoBehaviour {
 		characterRandomizer.Setup (info);
 	}
 
+	// A new covering mode drops the covering item, as OnHeadCovering does, since its index belongs
+	// to the old mode's list.
+	private void SetHeadCovering (HeadCovering headCovering) {
+		if (info.headCovering != headCovering) {
+			info.headCovering = headCovering;
+			info.headCoveringType = -1;
+		}
+		textHeadCovering.text = info.headCovering == HeadCovering.HeadCoverings_Base_Hair ? "Base hair" : info.headCovering == HeadCovering.HeadCoverings_No_FacialHair ? "No facial hair" : "No hair";
+		textHeadCoveringType.text = (info.headCoveringType + 1).ToString ();
+	}
+
 	public void OnHeadCoveringType () {
 		info.headCoveringType++;
 		int count = 1;
@@ -270,7 +287,7 @@ public class CharacterSetup : MonoBehaviour {
 	public void OnHair () {
 		info.hairType++;
 		// Picking hair forces the No_FacialHair covering mode.
-		info.headCovering = HeadCovering.HeadCoverings_No_FacialHair;
+		SetHeadCovering (HeadCovering.HeadCoverings_No_FacialHair);
 		if (info.hairType >= characterRandomizer.allGender.all_Hair.Count) {
 			info.hairType = 0;
 		}
@@ -461,11 +478,11 @@ public class CharacterSetup : MonoBehaviour {
 		var characterObjects = GetCharacterObjectGroups ();
 		// Only head, hair and colour fields are randomised. Body parts, attachments and the other
 		// colours keep their values.
-		info.headType = UnityEngine.Random.Range (0, characterObjects.headAllElements.Count);
+		info.headType = UnityEngine.Random.Range (0, info.elements == Elements.Yes ? characterObjects.headAllElements.Count : characterObjects.headNoElements.Count);
 		info.hairType = UnityEngine.Random.Range (0, characterRandomizer.allGender.all_Hair.Count);
 		info.facialHairType = UnityEngine.Random.Range (0, characterObjects.facialHair.Count);
 		info.eyebrowType = UnityEngine.Random.Range (0, characterObjects.eyebrow.Count);
-		info.headCovering = UnityEngine.Random.Range (0, 100) < 50 ? HeadCovering.HeadCoverings_No_FacialHair : HeadCovering.HeadCoverings_Base_Hair;
+		SetHeadCovering (UnityEngine.Random.Range (0, 100) < 50 ? HeadCovering.HeadCoverings_No_FacialHair : HeadCovering.HeadCoverings_Base_Hair);
 		UpdateInfo ();
 		characterRandomizer.Setup (info);
 	}

@@ -39,7 +39,9 @@ public class MenuTests : Play
     public void LookEditorWrapsEachKindByItsOwnRule()
     {
         var info = MenuScene.instance.characterSetup.info;
-        Do(Enumerable.Repeat("click CharacterSetup.OnSkinColor", 4).ToArray());
+        Do("click CharacterSetup.OnHairColor", "click CharacterSetup.OnSkinColor");
+        Assert.Equal(One<CharacterRandomizer>().brownHair[1], MenuScene.instance.characterSetup.imageHairColor.color);
+        Do(Enumerable.Repeat("click CharacterSetup.OnSkinColor", 3).ToArray());
         Assert.Equal(SkinColor.White, info.skinColor);
         Do(Enumerable.Repeat("click CharacterSetup.OnTorso", 3).ToArray());
         Assert.Equal("1", Text("textTorso"));
@@ -54,6 +56,12 @@ public class MenuTests : Play
         Assert.Equal("0", Text("textHeadCoveringType"));
         Do("click CharacterSetup.OnHeadCovering", "click CharacterSetup.OnHeadCovering");
         Assert.Equal(HeadCovering.HeadCoverings_Base_Hair, info.headCovering);
+        Do("click CharacterSetup.OnHeadCoveringType", "click CharacterSetup.OnHair");
+        Assert.Equal("No facial hair", Text("textHeadCovering"));
+        Assert.Equal("0", Text("textHeadCoveringType"));
+        Do("click CharacterSetup.OnHeadCoveringType", "click CharacterSetup.OnFacialHairType");
+        Assert.Equal("Base hair", Text("textHeadCovering"));
+        Assert.Equal(-1, info.headCoveringType);
     }
 
     [Fact]
