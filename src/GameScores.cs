@@ -44,7 +44,7 @@ public class GameScores : MonoBehaviourPunCallbacks
         PhotonNetwork.CurrentRoom.SetCustomProperties(ht);
     }
 
-    public void OnMasterClientSwitched(Player newMasterClient)
+    public override void OnMasterClientSwitched(Player newMasterClient)
     {
         if (!PhotonNetwork.CurrentRoom.CustomProperties.ContainsKey(gameScoreKey1))
         {

@@ -46,7 +46,7 @@ public class GameTimer : MonoBehaviourPunCallbacks
     }
 
 
-	public void OnMasterClientSwitched(Player newMasterClient)
+	public override void OnMasterClientSwitched(Player newMasterClient)
 	{
         if (!PhotonNetwork.CurrentRoom.CustomProperties.ContainsKey(timerKey))
         {
@@ -63,9 +63,10 @@ public class GameTimer : MonoBehaviourPunCallbacks
             return;
         }
 
-        // Latches once, and only after a start time within gameLenght of the current time is
-        // known. Until then timer is 0, and the time left stays negative on a synced clock.
-        if (!isInit && (gameLenght - (PhotonNetwork.Time - timer)) > 0)
+        // Latches once, and only when an opponent is in the room and a start time within gameLenght
+        // of the current time is known. Until then timer is 0, and the time left stays negative on
+        // a synced clock.
+        if (!isInit && PhotonNetwork.CurrentRoom.PlayerCount >= 2 && (gameLenght - (PhotonNetwork.Time - timer)) > 0)
         {
             isInit = true;
             isStart = true;

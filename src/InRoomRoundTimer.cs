@@ -69,7 +69,7 @@ public class InRoomRoundTimer : MonoBehaviourPunCallbacks
     /// <summary>
     /// A new master starts the countdown only if no start time was ever set.
     /// </summary>
-    public void OnMasterClientSwitched(Player newMasterClient)
+    public override void OnMasterClientSwitched(Player newMasterClient)
 	{
         if (!PhotonNetwork.CurrentRoom.CustomProperties.ContainsKey(StartTimeKey))
         {

@@ -80,7 +80,7 @@ public class InRoomRoundTimerOld : MonoBehaviourPunCallbacks
 
 	}
 
-	public void OnMasterClientSwitched(Player newMasterClient)
+	public override void OnMasterClientSwitched(Player newMasterClient)
 	{
         if (!PhotonNetwork.CurrentRoom.CustomProperties.ContainsKey(StartTimeKey))
         {

@@ -93,6 +93,9 @@ public class GameTests : Play
     public void AloneAfterTheStartIsAWinAndPaysCoins()
     {
         StartGame();
+        GameTimer.instance.StartGame(300f);
+        Do("wait 0.1");
+        Assert.False(Shown("panelWin"));
         PhotonNetwork.LocalPlayer.SetScore(45);
         Do("join Bob", "wait 6", "leave Bob", "wait 0.1");
         Assert.Equal("WIN", Text("textTitle"));

@@ -176,5 +176,10 @@ namespace Photon.Pun
         public virtual void OnRoomPropertiesUpdate(Hashtable propertiesThatChanged)
         {
         }
+
+        // Never called here: the local player stays the master client.
+        public virtual void OnMasterClientSwitched(Player newMasterClient)
+        {
+        }
     }
 }
