@@ -92,7 +92,9 @@ public class ItemManager : MonoBehaviourPunCallbacks
 
     public void UpdateInfoItems(Player targetPlayer)
     {
-        if (items.Count > 0)
+        // The master holds the real list and sends it even when empty, so that the last item taken
+        // goes on every client too; another client's empty list may just not be filled yet.
+        if (items.Count > 0 || PhotonNetwork.IsMasterClient)
         {
             List<Vector3> pos = new List<Vector3>();
             List<string> sids = new List<string>();

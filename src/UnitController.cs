@@ -141,13 +141,13 @@ public class UnitController : MonoBehaviour
                         animator.SetTrigger("block_range");
                     }
 
-                    var anim = ItemInfo.instance.GetItem(info.GetWeapon()).blockAnim[0];
+                    var anim = ItemInfo.instance.GetItem(unitControllerNet.GetInfo().GetWeapon()).blockAnim[0];
                     cameraUnitController.Play(anim);
                 }
                 else
                 {
                     animator.SetTrigger("idle");
-                    var anim = ItemInfo.instance.GetItem(info.GetWeapon()).idleAnim[0];
+                    var anim = ItemInfo.instance.GetItem(unitControllerNet.GetInfo().GetWeapon()).idleAnim[0];
                     cameraUnitController.Play(anim);
                 }
             }
@@ -320,7 +320,8 @@ public class UnitController : MonoBehaviour
         Debug.Log("received damage " + damage);
 
         // Отмечаем ассиста. Второй убийца ассистирует. + сколько % от хп противника
-        if(timeLastDamage <= 5f)
+        // Only a hit within 5 s of another player's hit is an assist.
+        if(timeLastDamage <= 5f && lastDamageUserId != null && lastDamageUserId != userId)
         {
             var assistDamage = damage;
 
@@ -333,6 +334,7 @@ public class UnitController : MonoBehaviour
         }
 
         timeLastDamage = 0;
+        lastDamageUserId = userId;
 
         health -= damage;
         if (health < 0)
@@ -376,6 +378,7 @@ public class UnitController : MonoBehaviour
     }
 
     private float timeLastDamage;
+    private string lastDamageUserId;
 
     private void AddScoreAssist(string userId, int val)
     {

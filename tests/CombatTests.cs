@@ -42,7 +42,7 @@ public class CombatTests : Play
     public void DamageFromAnotherPlayerBlocksAssistsKillsDropsAndRespawns()
     {
         StartGame("armor 0");
-        Do("join Bob", "wait 6");
+        Do("join Bob", "join Cid", "wait 6");
         var hp = Unit("Ann").GetComponent<UnitControllerNet>().imageHP;
         Do("hit Bob 3");
         Assert.Null(Other("Bob").CustomProperties["assist"]);
@@ -53,11 +53,13 @@ public class CombatTests : Play
         Do("key C", "wait 1");
         Do("hit Bob 4");
         Assert.Equal(10f / 15f, hp.fillAmount);
-        Assert.Equal(13, Other("Bob").CustomProperties["assist"]);
+        Assert.Null(Other("Bob").CustomProperties["assist"]);
+        Do("hit Cid 4");
+        Assert.Equal(13, Other("Cid").CustomProperties["assist"]);
 
         Do("wait 6");
         Do("hit Bob 20");
-        Assert.Equal(13, Other("Bob").CustomProperties["assist"]);
+        Assert.Null(Other("Bob").CustomProperties["assist"]);
         Assert.Equal(1, Other("Bob").CustomProperties["kills"]);
         Assert.Equal(1, PhotonNetwork.LocalPlayer.CustomProperties["dead"]);
         Assert.Equal("Bob killed Ann", Text("message(Clone)"));
@@ -74,7 +76,7 @@ public class CombatTests : Play
     public void MapItemsArePlacedPickedUpForAllAndEquipTheWeapon()
     {
         StartGame("weapon 1");
-        Do("click ItemManager.Test", "wait 0.1");
+        Do("join Bob", "click ItemManager.Test", "wait 0.1");
         Assert.Equal(2, Object.FindObjectsOfType<MapItem>().Length);
         Assert.True(Shown("button"));
         var arms = One<CameraUnitController>().transform;
@@ -86,11 +88,13 @@ public class CombatTests : Play
 
         Do("hold D 1");
         Assert.True(Shown("button"));
-        Do("key E", "wait 0.1");
+        Assert.Contains("RPC UpdateItems to Bob", Do("key E", "wait 0.1"));
         Assert.Empty(Object.FindObjectsOfType<MapItem>());
         Assert.False(Shown("button"));
         Assert.Equal(0, Unit("Ann").GetComponent<UnitControllerNet>().GetInfo().GetWeapon().index);
         Assert.True(arms.Find("Sword_01").gameObject.activeSelf);
+        Do("key C");
+        Assert.Equal("sword_block", arms.GetComponent<Animator>().lastTrigger);
     }
 
     [Fact]
