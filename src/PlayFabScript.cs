@@ -471,9 +471,8 @@ public class PlayFabScript : MonoBehaviour
             return null;
         }
         jsonText = JsonConvert.SerializeXmlNode(doc);
-        //A single link can come as one linkinfo object instead of an array, so we check the literal "url" count instead
-        MatchCollection matches = Regex.Matches(jsonText, "url");
-        int matchesCount = matches.Count;
+        //A single link comes as one linkinfo object instead of an array, so we count the linkinfo elements under the root
+        int matchesCount = doc.DocumentElement.SelectNodes("linkinfo").Count;
         Debug.Log("JSON title data: " + jsonText);
         // Json.NET turns one repeated element into an array but a single element into an object,
         // so each shape needs its own class.
@@ -484,6 +483,11 @@ public class PlayFabScript : MonoBehaviour
             JSONData_One = JsonConvert.DeserializeObject<JSONDataOne>(jsonText, new JsonSerializerSettings() { TypeNameHandling = TypeNameHandling.None });
             //Wrap data in linkinfo class
             JSONData.FromSingle(JSONData_One);
+        }
+        else if (matchesCount == 0)
+        {
+            //No link: an empty list, so the show goes on with nothing to show.
+            JSONData.data = new MultiLinkData() { linkinfo = new LinkInfo[0] };
         }
         else
         {
@@ -530,9 +534,9 @@ public class PlayFabScript : MonoBehaviour
                 {
                     for (int i = 0; i < m_extractedImageDataList.Count; i++)
                     {
-                        // Matching uses Contains, so the texture goes to the first entry whose url
-                        // contains this one; setting i to Count ends the loop.
-                        if (m_extractedImageDataList[i].url.Contains(url))
+                        // The texture goes to the first entry with this url that has none yet;
+                        // setting i to Count ends the loop.
+                        if (m_extractedImageDataList[i].url == url && m_extractedImageDataList[i].texture == null)
                         {
                             m_extractedImageDataList[i].texture = texture;
                             i = m_extractedImageDataList.Count;
@@ -564,7 +568,7 @@ public class PlayFabScript : MonoBehaviour
                         {
                             if (!string.IsNullOrEmpty(m_extractedImageDataList[i].alter))
                             {
-                                if (m_extractedImageDataList[i].alter.Contains(alterLink))
+                                if (m_extractedImageDataList[i].alter == alterLink && m_extractedImageDataList[i].texture == null)
                                 {
                                     m_extractedImageDataList[i].texture = texture;
                                     i = m_extractedImageDataList.Count;

@@ -103,9 +103,9 @@ public class PromoTests : Play, IDisposable
     [Fact]
     public void OneLinkIsShownAloneAndBrokenXmlShowsNothing()
     {
-        Start("<data>" + Link("image", "a.png", "A") + "</data>");
+        Start("<data>" + Link("image", "a.png", "Curl") + "</data>");
         Do("wait 2");
-        Assert.Equal("A:16x8", Seen());
+        Assert.Equal("Curl:16x8", Seen());
 
         Start("<data><linkinfo><url>" + site + "a.png</url></data>");
         Assert.Contains("Warning: XML is broken", Do("wait 2"));
@@ -117,6 +117,7 @@ public class PromoTests : Play, IDisposable
     {
         Assert.Contains("login to title GAME as device " + SystemInfo.deviceUniqueIdentifier, Start("<data/>", "IPhonePlayer"));
         Assert.Contains("login to title GAME as device 0123456789ABCDEF", Start("<data/>", "LinuxPlayer"));
+        Assert.DoesNotContain("Exception", Do("wait 2"));
     }
 
     [Fact]
