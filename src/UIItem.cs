@@ -35,11 +35,15 @@ public class UIItem : MonoBehaviour
         {
             if(!isRender)
             {
-                isRender = true;
                 UIRenderIcon renderIcon;
-                // If the pool is empty, this returns index 0 and renderIcon is null, and the Init
-                // call below will throw.
+                // If the pool is empty, renderIcon is null: the cell holds no camera and asks again
+                // on the next frame.
                 idxRender = UIRenderManager.instance.ShowRenders(out renderIcon);
+                if(renderIcon == null)
+                {
+                    return;
+                }
+                isRender = true;
                 // Every group except "weapon" and "shield" is looked up as clothing by the parts
                 // library.
                 bool isClothes = gr.id != "weapon" && gr.id != "shield";

@@ -28,10 +28,15 @@ public class UIItemSkin : MonoBehaviour
         {
             if (!isRender)
             {
-                isRender = true;
                 UIRenderIcon renderIcon;
-                // If the pool is exhausted, renderIcon comes back null and the Init call throws.
+                // If the pool is exhausted, renderIcon comes back null: the cell holds no camera and
+                // asks again on the next frame.
                 idxRender = UIRenderManager.instance.ShowRenders(out renderIcon);
+                if (renderIcon == null)
+                {
+                    return;
+                }
+                isRender = true;
                 // Camera slot 1 and a zero angle are always used, and the prefab is always looked
                 // up as clothing.
                 renderIcon.Init(HeroPartsLibrary.instance.GetPrefab(prefabName, true), 1, Vector3.zero);

@@ -32,7 +32,7 @@ public class UIRenderManager : MonoBehaviour
 
     public void HideRender(int idx)
     {
-        // No bounds check is done, so idx must be an index returned by ShowRenders.
+        // No bounds check is done, so idx must be a camera index returned by ShowRenders.
         if(renders[idx] != null)
         {
             renders[idx].gameObject.SetActive(false);
@@ -56,8 +56,7 @@ public class UIRenderManager : MonoBehaviour
         }
         renderIcon = null;
         Debug.LogError("No find render camera");
-        // When the pool is full this returns 0, which is also a valid index. If the caller later
-        // hides it, camera 0 is freed even though another user may hold it.
-        return 0;
+        // When the pool is full this returns -1, which is no camera's index.
+        return -1;
     }
 }
