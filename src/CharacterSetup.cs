@@ -115,8 +115,7 @@ public class CharacterSetup : MonoBehaviour {
 		rt.GetWorldCorners (corners);
 		// corners[0] is the bottom-left corner. Width and height are scaled by hand, and rotation
 		// is ignored.
-		var ret = new Rect (corners [0], new Vector2 (scale.x * rt.rect.size.x, scale.y * rt.rect.size.y));
-		return ret;
+		return new Rect (corners [0], new Vector2 (scale.x * rt.rect.size.x, scale.y * rt.rect.size.y));
 	}
 
 	private void Update () {

@@ -120,10 +120,8 @@ public class UIItem : MonoBehaviour
     {
         var corners = new Vector3[4];
         rt.GetWorldCorners(corners);
-        var topLeft = corners[0];
+        var bottomLeft = corners[0];
 
-        var rect = new Rect(topLeft, new Vector2(scale.x * rt.rect.size.x, scale.y * rt.rect.size.y));
-
-        return rect;
+        return new Rect(bottomLeft, new Vector2(scale.x * rt.rect.size.x, scale.y * rt.rect.size.y));
     }
 }
