@@ -153,7 +153,7 @@ public class CharacterSetup : MonoBehaviour {
 	public void OnSkinColor () {
 		info.skinColor++;
 		// Wraps after the fourth value, matching the four cases in GetSkinColor and GetHairColor.
-		if ((int)info.skinColor > 3) {
+		if (info.skinColor > SkinColor.Elf) {
 			info.skinColor = 0;
 		}
 		imageSkinColor.color = GetSkinColor (info.skinColor);
@@ -243,7 +243,7 @@ public class CharacterSetup : MonoBehaviour {
 
 	public void OnHeadCovering () {
 		info.headCovering++;
-		if ((int)info.headCovering > 2) {
+		if (info.headCovering > HeadCovering.HeadCoverings_No_Hair) {
 			info.headCovering = 0;
 		}
 		// -1 means no covering item. The next OnHeadCoveringType call selects index 0 of the new

@@ -39,7 +39,7 @@ public class UIPanelStatistic : MonoBehaviour
 
         // Rows are rebuilt from scratch on every Init. Positions are numbered across all teams,
         // not within each team.
-        List<Player> players = PhotonNetwork.PlayerList.ToList<Player>();
+        List<Player> players = PhotonNetwork.PlayerList.ToList();
         players.Sort(CompareUser);
         int place = 1;
         // The local unit must exist, and its UserId is used to highlight its own row.

@@ -565,7 +565,7 @@ public class UnitController : MonoBehaviour
 
     public void UpdateHP(int hp, int healthMax)
     {
-        unitControllerNet.imageHP.fillAmount = (float)hp / (float)healthMax;
+        unitControllerNet.imageHP.fillAmount = (float)hp / healthMax;
 
         if(hp == 0)
         {

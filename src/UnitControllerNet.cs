@@ -33,7 +33,7 @@ public class UnitControllerNet : MonoBehaviour
     /// </summary>
     private void Start()
     {
-        string infoJson = (string)((object[])photonView.InstantiationData)[0];
+        string infoJson = (string)photonView.InstantiationData[0];
         info = JsonUtility.FromJson<CharacterSetupInfo>(infoJson);
         Debug.Log("Load info = " + infoJson);
         characterRandomizer.Setup(info, false);
@@ -62,7 +62,7 @@ public class UnitControllerNet : MonoBehaviour
         GetComponent<UnitController>().SetDamage(info.GetDamage());
 
         unitName.text = photonView.Owner.NickName;
-		string groupStr = (string)((object[])photonView.InstantiationData)[1];
+		string groupStr = (string)photonView.InstantiationData[1];
         group = int.Parse(groupStr);
         imageHP.color = group == 0 ? Color.blue : Color.red;
         gameHp = MenuManager.instance.CreateGameHP(transform, imageHP.color);
