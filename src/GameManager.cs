@@ -163,21 +163,19 @@ public class GameManager : MonoBehaviourPunCallbacks
         // and score.
         if (isClearProp)
         {
-            Player player = PhotonNetwork.LocalPlayer;
             ExitGames.Client.Photon.Hashtable pr = new ExitGames.Client.Photon.Hashtable();
             pr.Add("kills", null);
             pr.Add("assist", null);
             pr.Add("dead", null);
-            player.SetCustomProperties(pr);
+            PhotonNetwork.LocalPlayer.SetCustomProperties(pr);
 
             PhotonNetwork.LocalPlayer.SetScore(0);
         
         }
-        Player p = PhotonNetwork.LocalPlayer;
         ExitGames.Client.Photon.Hashtable pr2 = new ExitGames.Client.Photon.Hashtable();
         // Written on every spawn so that other clients can read this player's team.
         pr2.Add("group", group);
-        p.SetCustomProperties(pr2);
+        PhotonNetwork.LocalPlayer.SetCustomProperties(pr2);
 
          MenuManager.instance.textRegion.text = "region=" + PhotonNetwork.CloudRegion;
     }

@@ -22,9 +22,9 @@ public class UIGameHP : MonoBehaviour
     {
         if(MenuManager.instance.mainCamera != null)
         {
-            Vector2 ViewportPosition = MenuManager.instance.mainCamera.WorldToScreenPoint(target.position);
+            Vector2 screenPosition = MenuManager.instance.mainCamera.WorldToScreenPoint(target.position);
 
-            rectTransform.anchoredPosition = ViewportPosition;
+            rectTransform.anchoredPosition = screenPosition;
         }
     }
 }

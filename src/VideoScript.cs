@@ -82,7 +82,7 @@ public class VideoScript : MonoBehaviour
             Debug.Log("Video is preparing");
             m_videoPlayer.Prepare();
             Debug.Log("Prep");
-            bool m_isAlterLinkUsed = false;
+            bool isAlterLinkUsed = false;
             while (!m_videoPlayer.isPrepared)
             {
                 Debug.Log("While");
@@ -94,9 +94,9 @@ public class VideoScript : MonoBehaviour
                 {
                     m_alterLinkTimeout -= Time.deltaTime;
                 }
-                else if(m_alterLinkTimeout < 0f&&!m_isAlterLinkUsed)
+                else if(m_alterLinkTimeout < 0f&&!isAlterLinkUsed)
                 {
-                    m_isAlterLinkUsed = true;
+                    isAlterLinkUsed = true;
                     m_videoPlayer.source = VideoSource.Url;
                     if (!string.IsNullOrEmpty(m_alterUrl))
                     {
