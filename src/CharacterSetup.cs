@@ -85,7 +85,7 @@ public class CharacterSetup : MonoBehaviour {
 		textKnee [1].text = (info.knee [1] + 1).ToString ();
 		// The hair palette depends on skin colour, so hairColor must be a valid index into the
 		// current skin's palette, or this throws.
-		imageHairColor.color = ConvColor (this.GetHairColor (info.skinColor) [info.hairColor]);
+		imageHairColor.color = ConvColor (GetHairColor (info.skinColor) [info.hairColor]);
 		imagePrimaryColor.color = ConvColor (characterRandomizer.primary [info.primaryColor]);
 		imageSecondaryColor.color = ConvColor (characterRandomizer.secondary [info.secondaryColor]);
 		imageMetalPrimaryColor.color = ConvColor (characterRandomizer.metalPrimary [info.metalPrimaryColor]);

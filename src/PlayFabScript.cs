@@ -479,8 +479,7 @@ public class PlayFabScript : MonoBehaviour
         if (matchesCount == 1)
         {
             //With one link the xml root holds linkinfo directly instead of an array with one link.
-            JSONDataOne JSONData_One = new JSONDataOne();
-            JSONData_One = JsonConvert.DeserializeObject<JSONDataOne>(jsonText, new JsonSerializerSettings() { TypeNameHandling = TypeNameHandling.None });
+            JSONDataOne JSONData_One = JsonConvert.DeserializeObject<JSONDataOne>(jsonText, new JsonSerializerSettings() { TypeNameHandling = TypeNameHandling.None });
             //Wrap data in linkinfo class
             JSONData.FromSingle(JSONData_One);
         }
@@ -500,11 +499,11 @@ public class PlayFabScript : MonoBehaviour
         // One pending download per registered image; DownloadImageCoroutine decrements it on every
         // path, success or failure.
         m_textureDownloadsToWait++;
-        m_extractedImageDataList.Add(new PlayFabScript.ExtractedImageData(null, url, action, title, description, alterLink));
+        m_extractedImageDataList.Add(new ExtractedImageData(null, url, action, title, description, alterLink));
     }
     public void RegisterVideo(string url, string action, string title, string description, string alterLink)
     {
-        m_extractedVideoDataList.Add(new PlayFabScript.ExtractedVideoData(url, action, title, description, alterLink));
+        m_extractedVideoDataList.Add(new ExtractedVideoData(url, action, title, description, alterLink));
     }
     public void DownloadImage(string url, string alterLink)
     {

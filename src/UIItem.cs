@@ -87,7 +87,7 @@ public class UIItem : MonoBehaviour
         {
             if (item.cost == 0)
             {
-                textCost.text = (gr.costStart + (this.item.level + gr.offsetLevel - 1) * 50).ToString();
+                textCost.text = (gr.costStart + (item.level + gr.offsetLevel - 1) * 50).ToString();
             }
             else
             {
@@ -100,7 +100,7 @@ public class UIItem : MonoBehaviour
         }
         else if (gr.isShield)
         {
-            textParam.text = "HP: " + (this.item.level + gr.offsetLevel) * 5;
+            textParam.text = "HP: " + (item.level + gr.offsetLevel) * 5;
         }
         else if (item.block > 0)
         {

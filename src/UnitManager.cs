@@ -70,7 +70,7 @@ public class UnitManager : MonoBehaviour
     {
         foreach (var unit in units)
         {
-            if (unit.photonView.Owner.UserId == Photon.Pun.PhotonNetwork.AuthValues.UserId)
+            if (unit.photonView.Owner.UserId == PhotonNetwork.AuthValues.UserId)
             {
                 return unit;
             }
