@@ -101,9 +101,9 @@ public class UIEquipPanel : MonoBehaviour
 
     public void OnSelectItem(ItemInfoItem item, ItemInfoGroup gr)
     {
-        var nid = new ItemId(gr.id, gr.items.IndexOf(item));
+        var itemId = new ItemId(gr.id, gr.items.IndexOf(item));
 
-        var isDelete = characterSetup.info.SetEquip(nid, gr.isAbilityDelete);
+        var isDelete = characterSetup.info.SetEquip(itemId, gr.isAbilityDelete);
 
         if (gr.id == "helmet")
         {

@@ -84,12 +84,12 @@ public class UIPanelSkin : MonoBehaviour
         items.Clear();
         // Tabs 0 to 3 are head, hair, facial hair and eyebrows. Any other index leaves the list
         // empty and no cells are created.
-        var cos = characterSetup.GetCharacterObjectGroups();
+        var characterObjects = characterSetup.GetCharacterObjectGroups();
         List<GameObject> all = new List<GameObject>();
         
         if(index == 0)
         {
-            all = cos.headAllElements;
+            all = characterObjects.headAllElements;
         }
         else if (index == 1)
         {
@@ -97,11 +97,11 @@ public class UIPanelSkin : MonoBehaviour
         }
         else if (index == 2)
         {
-            all = cos.facialHair;
+            all = characterObjects.facialHair;
         }
         else if (index == 3)
         {
-            all = cos.eyebrow;
+            all = characterObjects.eyebrow;
         }
 
         for (int i = 0; i < all.Count; i++)
